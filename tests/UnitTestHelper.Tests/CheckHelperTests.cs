@@ -1,5 +1,7 @@
-using System.Xml;
+using System.IO;
+using System.Text;
 using System.Text.Json;
+using System.Xml;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace CsToolsUnitTestHelper.Tests;
@@ -33,6 +35,20 @@ public class CheckXmlHelperTests
 
     Assert.AreEqual("\uFEFF<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<root>\n\t<item id=\"7\">text</item>\n</root>",
                     CheckXmlHelper.GetXmlAsBeautifiedString(doc));
+    Assert.AreEqual("\uFEFF<?xml version=\"1.0\" encoding=\"utf-16\"?>\n<root>\n\t<item id=\"7\">text</item>\n</root>",
+                    CheckXmlHelper.GetXmlAsBeautifiedString(doc, Encoding.Unicode));
+  }
+
+  [TestMethod]
+  public void ShowXmlHandsTheBeautifiedXmlFileToTheOpener()
+  {
+    var doc = new XmlDocument();
+    doc.LoadXml(Xml);
+
+    var path = CheckXmlHelper.ShowXml(doc);
+
+    Assert.EndsWith(".xml", path);
+    Assert.AreEqual(CheckXmlHelper.GetXmlAsBeautifiedString(doc).TrimStart('\uFEFF'), File.ReadAllText(path));
   }
 }
 
