@@ -62,7 +62,7 @@ public class DebugHelperTests
       DebugHelper.SaveFile(Path.Combine(folder, "sub", "data.bin"), new byte[] { 1, 2 });
       DebugHelper.SaveFile(Path.Combine(folder, "other.txt"), 42);
 
-      Assert.AreEqual("hello", File.ReadAllText(Path.Combine(Directory.GetCurrentDirectory(), folder, "text.txt")));
+      Assert.AreEqual("hello", File.ReadAllText(Path.Combine(folder, "text.txt")));
       CollectionAssert.AreEqual(new byte[] { 1, 2 }, File.ReadAllBytes(Path.Combine(folder, "sub", "data.bin")));
       Assert.IsFalse(File.Exists(Path.Combine(folder, "other.txt")));
     }
