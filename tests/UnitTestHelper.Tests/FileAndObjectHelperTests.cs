@@ -12,6 +12,12 @@ public class Sample
   public Sample? Child;
 }
 
+public class Indexed
+{
+  public int Size { get; set; }
+  public int this[int index] => index * Size;
+}
+
 [TestClass]
 public class TestDataTests
 {
@@ -46,6 +52,8 @@ public class DeepComparerTests
     Assert.IsFalse(DeepComparer.IsDeepEqual(Make("c"), "root"));
     Assert.IsTrue(DeepComparer.IsDeepEqual(null!, null!));
     Assert.IsFalse(DeepComparer.IsDeepEqual(Make("c"), null!));
+    Assert.IsTrue(DeepComparer.IsDeepEqual(new Indexed { Size = 2 }, new Indexed { Size = 2 }));
+    Assert.IsFalse(DeepComparer.IsDeepEqual(new Indexed { Size = 2 }, new Indexed { Size = 3 }));
   }
 }
 

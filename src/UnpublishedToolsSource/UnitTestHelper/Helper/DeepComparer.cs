@@ -40,8 +40,8 @@ public static class DeepComparer
       return CompareEnumerables(enumerable1, enumerable2); // Check for IEnumerable
     }
 
-    // Compare all public properties
-    foreach (var propertyInfo in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+    // Compare all public properties except indexers, which need index arguments
+    foreach (var propertyInfo in type.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0))
     {
       var val1 = propertyInfo.GetValue(obj1);
       var val2 = propertyInfo.GetValue(obj2);
