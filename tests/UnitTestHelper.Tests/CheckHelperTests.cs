@@ -33,9 +33,9 @@ public class CheckXmlHelperTests
     var doc = new XmlDocument();
     doc.LoadXml(Xml);
 
-    Assert.AreEqual("\uFEFF<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<root>\n\t<item id=\"7\">text</item>\n</root>",
+    Assert.AreEqual("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<root>\n\t<item id=\"7\">text</item>\n</root>",
                     CheckXmlHelper.GetXmlAsBeautifiedString(doc));
-    Assert.AreEqual("\uFEFF<?xml version=\"1.0\" encoding=\"utf-16\"?>\n<root>\n\t<item id=\"7\">text</item>\n</root>",
+    Assert.AreEqual("<?xml version=\"1.0\" encoding=\"utf-16\"?>\n<root>\n\t<item id=\"7\">text</item>\n</root>",
                     CheckXmlHelper.GetXmlAsBeautifiedString(doc, Encoding.Unicode));
   }
 
@@ -48,7 +48,7 @@ public class CheckXmlHelperTests
     var path = CheckXmlHelper.ShowXml(doc);
 
     Assert.EndsWith(".xml", path);
-    Assert.AreEqual(CheckXmlHelper.GetXmlAsBeautifiedString(doc).TrimStart('\uFEFF'), File.ReadAllText(path));
+    Assert.AreEqual(CheckXmlHelper.GetXmlAsBeautifiedString(doc), File.ReadAllText(path));
   }
 }
 

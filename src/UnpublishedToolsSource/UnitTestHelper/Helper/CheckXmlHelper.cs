@@ -62,7 +62,7 @@ public static class CheckXmlHelper
     using (XmlWriter writer = XmlWriter.Create(ms, settings))
     {
       doc.Save(writer);
-      return settings.Encoding.GetString(ms.ToArray());
+      return settings.Encoding.GetString(ms.ToArray()).TrimStart('\uFEFF');
     }
   }
 }
