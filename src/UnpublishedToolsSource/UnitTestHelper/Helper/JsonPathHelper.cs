@@ -33,13 +33,13 @@ public class JsonPathHelper
         Assert.IsNotNull(result, $"Error found in {path}");
         switch (targetValue)
         {
-          case double tmp:
+          case double:
             Assert.AreEqual(targetValue, result.ToObject<double>(), $"Error found in {path}");
             break;
           case string:
             Assert.AreEqual(targetValue, result.ToString(), $"Error found in {path}");
             break;
-          case int intValue:
+          case int:
             Assert.AreEqual(targetValue, result.ToObject<int>(), $"Error found in {path}");
             break;
           default:
