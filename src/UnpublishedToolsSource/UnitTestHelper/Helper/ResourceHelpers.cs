@@ -14,7 +14,7 @@ public static class ResourceHelpers
     testdataFilename = testdataFilename
                        .Replace('\\', Path.DirectorySeparatorChar)
                        .Replace('/', Path.DirectorySeparatorChar);
-    var folder = Path.Combine(AppContext.BaseDirectory, testdataFilename);
-    return File.ReadAllText(folder);
+    var filePath = Path.Combine(AppContext.BaseDirectory, testdataFilename);
+    return File.ReadAllText(filePath);
   }
 }
