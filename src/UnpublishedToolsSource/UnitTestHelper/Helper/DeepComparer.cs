@@ -72,7 +72,7 @@ public static class DeepComparer
   /// </summary>
   /// <param name="type"></param>
   /// <returns></returns>
-  private static bool IsSimpleValue(System.Type type)
+  private static bool IsSimpleValue(Type type)
   {
     // Check if it's a primitive type, enum, or has an overridden Equals method for decimal
     if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal))

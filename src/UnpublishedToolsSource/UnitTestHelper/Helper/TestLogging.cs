@@ -15,7 +15,7 @@ namespace CsToolsUnitTestHelper;
 /// </summary>
 public static class TestLogging
 {
-  static NLog.Config.LoggingConfiguration? _config;
+  static LoggingConfiguration? _config;
 
   /// <summary>
   /// Microsoft Logger Factory to create logger instances
@@ -33,7 +33,7 @@ public static class TestLogging
   /// <summary>
   /// Gets the configuration.
   /// </summary>
-  public static NLog.Config.LoggingConfiguration Config
+  public static LoggingConfiguration Config
   {
     get => _config ?? throw new NullReferenceException("Access to logger configuration not yet initialized.");
     private set => _config = value;
@@ -42,7 +42,7 @@ public static class TestLogging
   public static ILogger CreateNLogger(string serviceName)
   {
     Console.WriteLine("Initialize logging with hard coded console logging only...");
-    Config = new NLog.Config.LoggingConfiguration();
+    Config = new LoggingConfiguration();
     ColoredConsoleTarget console = new("target1");
     Config.AddTarget(console);
     Config.AddRuleForAllLevels(console, "*");
@@ -54,6 +54,6 @@ public static class TestLogging
 
   public static void Shutdown()
   {
-    NLog.LogManager.Shutdown();
+    LogManager.Shutdown();
   }
 }
